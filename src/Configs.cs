@@ -8,6 +8,15 @@ using UnityEngine;
 /// </summary>
 public class Configs
 {
+    /// <summary>
+    /// Ad state sent as the type of Network.ReportRecommendPerform.
+    /// </summary>
+    public enum GameAdPlayState
+    {
+        Ready = 2,
+        Play = 3,
+    }
+
     public List<Good> Goods
     {
         get { return _goods; }

@@ -1240,6 +1240,7 @@ public class GameManager : MonoBehaviour
         {
             Instance.IsNewUser = true;
             Instance.NewCoin = new_coin;
+            MessageHandler.Instance.notify(Messages.NEW_USER_REWARD, new_coin);
         }
 
         Hashtable user_currency = (Hashtable)data["user_currency"];

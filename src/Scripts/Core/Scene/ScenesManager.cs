@@ -11,6 +11,14 @@ namespace Scripts.Core.Scene
     /// </summary>
     public class ScenesManager
     {
+        public enum SceneType
+        {
+            SceneLoading,
+            SceneMain,
+            SceneGame,
+            SceneMission,
+        }
+
         private static ScenesManager _instance;
 
         private ScenesManager()

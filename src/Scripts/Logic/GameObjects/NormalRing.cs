@@ -1,0 +1,9 @@
+namespace Scripts.Logic.GameObjects
+{
+    /// <summary>
+    /// A still hoop.
+    /// </summary>
+    public class NormalRing : RingBase
+    {
+    }
+}
