@@ -191,7 +191,12 @@ namespace Player
                     Print(canvas.transform, 0);
                 }
             }
-            GameObject ball = Find("ball");
+            GameObject world = GameObject.Find("GameObjects");
+            if (world != null)
+            {
+                _out.WriteLine("world: " + string.Join(" ", Tree(world.transform).Where(t => t.parent == world.transform).Select(t => t.name)));
+            }
+            GameObject ball = Find("ball/_ball");
             if (ball != null && ball.GetComponent<SpriteRenderer>() != null && ball.GetComponent<SpriteRenderer>().sprite != null)
             {
                 _out.WriteLine("ball sprite: " + ball.GetComponent<SpriteRenderer>().sprite.name);
