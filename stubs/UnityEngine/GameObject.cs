@@ -151,11 +151,11 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) => SendMessage(methodName, null);
 
-        // Calls the method of that name (any visibility) on each behaviour of this object.
+        // Calls the method of that name (any visibility) on each behaviour of this object, if active.
         public void SendMessage(string methodName, object value)
         {
             bool received = false;
-            foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
+            foreach (MonoBehaviour b in activeInHierarchy ? GetComponents<MonoBehaviour>() : new MonoBehaviour[0])
             {
                 MethodInfo m = EngineHost.FindMessage(b.GetType(), methodName, value);
                 if (m != null)

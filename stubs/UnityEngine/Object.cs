@@ -29,10 +29,7 @@ namespace UnityEngine
             return xNull || yNull ? xNull && yNull : ReferenceEquals(x, y);
         }
 
-        public static bool operator !=(Object x, Object y)
-        {
-            return !(x == y);
-        }
+        public static bool operator !=(Object x, Object y) => !(x == y);
 
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
@@ -52,7 +49,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            Dictionary<object, object> map = new Dictionary<object, object>();
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<Component> pairs = new List<Component>();
             GameObject root = CloneTree(source, map, pairs);
             foreach (Component c in pairs)
@@ -189,7 +186,8 @@ namespace UnityEngine
             }
             bool engineType = type.Namespace != null && type.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal);
             bool libraryType = type.Assembly == typeof(object).Assembly || type.Assembly.GetName().Name.StartsWith("System", StringComparison.Ordinal);
-            if (engineType || (type.IsDefined(typeof(SerializableAttribute), false) && !libraryType))
+            bool serializable = engineType || (type.IsDefined(typeof(SerializableAttribute), false) && !libraryType);
+            if (serializable && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 object copy = Activator.CreateInstance(type, true);
                 map[value] = copy;

@@ -2,12 +2,11 @@
 // position = parent's world position + parent's world scale * local position (rotation does not
 // move positions); world rotation adds the parents' Euler angles.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> m_Children = new List<Transform>();
@@ -24,8 +23,6 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public Transform root => m_Parent == null ? this : m_Parent.root;
-
         public int childCount => m_Children.Count;
 
         public Transform GetChild(int index)
@@ -36,8 +33,6 @@ namespace UnityEngine
             }
             return m_Children[index];
         }
-
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         // A child by name, or a path "a/b" below this transform; inactive children included.
         public Transform Find(string n)
@@ -79,12 +74,6 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Euler(value.m_Euler - m_Parent.rotation.m_Euler); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
@@ -92,8 +81,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) => localRotation = Quaternion.Euler(localRotation.m_Euler + eulers);
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         public void SetParent(Transform parent) => SetParent(parent, true);
 

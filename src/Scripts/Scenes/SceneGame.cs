@@ -92,6 +92,7 @@ namespace Scripts.Scenes {
             GameManager.Instance.CurrentState = GameManager.GameState.Pause;
             if (!isContinue) {
                 MessageHandler.Instance.notify(Messages.GAME_START);
+                MessageHandler.Instance.notify<int>(Messages.SCORE_CHANGED, GameManager.Instance.Score());
             }
 
             InitRings(isContinue);
