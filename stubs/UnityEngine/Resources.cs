@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources: a prefab is a view text file under
-// EngineHost.ResourcesPath (shape in team/CONTRACTS.md, "Views"), read once and kept as an asset
+// EngineHost.ResourcesPath (shape in README.md, "Views"), read once and kept as an asset
 // (not in the scene, no life cycle); art (sprites, textures, materials, clips) is a blank
 // placeholder asset named by its path.
 using System;
