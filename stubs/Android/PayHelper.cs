@@ -1,7 +1,10 @@
 // Stand-in for the Android billing helper (com.torlatia.jumpball.pay.PayHelper): every purchase
-// answers unpaid unless a test sets AnswerPaid; paid receipts are kept for restore.
+// answers unpaid unless a test sets AnswerPaid; paid receipts, signed with the store's key (the
+// server stand-in's store_key), are kept for restore.
 using System;
 using System.Collections;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 namespace Android
@@ -10,6 +13,8 @@ namespace Android
     public static class PayHelper
     {
         public static bool AnswerPaid;
+
+        private const string StoreKey = "dd77035f0c6ea43818d4f5b0585d396d";
 
         private static readonly ArrayList Receipts = new ArrayList();
 
@@ -33,6 +38,10 @@ namespace Android
                     { "product_id", good["apple_product_id"] },
                     { "paid_at", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
                 };
+                using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(StoreKey)))
+                {
+                    receipt["signature"] = Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(orderId + "&" + good["goods_id"]))).ToLowerInvariant();
+                }
                 answer["state"] = "paid";
                 answer["order_id"] = orderId.ToString();
                 answer["receipt"] = JSON.JsonEncode(receipt);

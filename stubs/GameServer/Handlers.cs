@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -272,13 +273,38 @@ namespace GameServer
         {
             User user = Auth(req);
             string goodsId = req["goods_id"];
+            Order order = NewOrder(user, goodsId, "O" + DateTime.Now.ToString("yyyyMMddHHmmss") + (++_seq));
+            if (order == null) throw new Refused(404, "商品不存在");
+            return new Dictionary<string, object> { ["order_id"] = order.Id, ["goods_id"] = goodsId, ["goods_price"] = ConfigIntOf(order.Goods, "goods_price") };
+        }
+
+        /// <summary>Records an order of these goods for the user; null when the goods are unknown.</summary>
+        static Order NewOrder(User user, string goodsId, string id)
+        {
             JsonObject goods = Goods("remove_ad").FirstOrDefault(g => Text(g["goods_id"]) == goodsId);
             bool removeAd = goods != null;
             goods = goods ?? Goods("goods").FirstOrDefault(g => Text(g["goods_id"]) == goodsId);
-            if (goods == null) throw new Refused(404, "商品不存在");
-            Order order = new Order { Id = "O" + DateTime.Now.ToString("yyyyMMddHHmmss") + (++_seq), Uid = user.Uid, Goods = goods, RemoveAd = removeAd };
+            if (goods == null) return null;
+            Order order = new Order { Id = id, Uid = user.Uid, Goods = goods, RemoveAd = removeAd };
             _orders[order.Id] = order;
-            return new Dictionary<string, object> { ["order_id"] = order.Id, ["goods_id"] = goodsId, ["goods_price"] = ConfigIntOf(goods, "goods_price") };
+            return order;
+        }
+
+        /// <summary>
+        /// The store's receipt for this order id when its signature (HMAC-SHA1 with store_key of
+        /// "order_id&amp;goods_id") is the store's; otherwise null.
+        /// </summary>
+        static JsonObject StoreReceipt(string receiptData, string orderId)
+        {
+            JsonObject receipt;
+            try { receipt = JsonNode.Parse(receiptData ?? "null") as JsonObject; }
+            catch (System.Text.Json.JsonException) { return null; }
+            if (receipt == null || Text(receipt["order_id"]) != orderId) return null;
+            using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes((string)_config["server"]["store_key"])))
+            {
+                byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(orderId + "&" + Text(receipt["goods_id"])));
+                return Convert.ToHexString(hash).ToLowerInvariant() == Text(receipt["signature"]) ? receipt : null;
+            }
         }
 
         static int ConfigIntOf(JsonObject obj, string name)
@@ -287,14 +313,21 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A known order of this user with a receipt from the store is paid; it is delivered once.
+        /// An order of this user with the store's signed receipt is paid; it is delivered once. A
+        /// store order paid straight from the shop, never created here, is learned from its receipt.
         /// </summary>
         static object VerifyOrder(Request req)
         {
             User user = Auth(req);
+            string orderId = req["order_id"] ?? string.Empty;
+            JsonObject receipt = StoreReceipt(req["receipt_data"], orderId);
             Order order;
-            if (!_orders.TryGetValue(req["order_id"] ?? string.Empty, out order) || order.Uid != user.Uid) throw new Refused(404, "订单不存在");
-            if (string.IsNullOrEmpty(req["receipt_data"])) throw new Refused(400, "订单未支付");
+            if (!_orders.TryGetValue(orderId, out order) && receipt != null)
+            {
+                order = NewOrder(user, Text(receipt["goods_id"]), orderId);
+            }
+            if (order == null || order.Uid != user.Uid) throw new Refused(404, "订单不存在");
+            if (receipt == null) throw new Refused(400, "订单未支付");
             if (order.Delivered) throw new Refused(400, "订单已发货");
             order.Delivered = true;
             int coin = ConfigIntOf(order.Goods, "coin");
@@ -338,13 +371,17 @@ namespace GameServer
             return Remain(user);
         }
 
-        /// <summary>The game sends the achievement level as "progress"; each level pays once.</summary>
+        /// <summary>
+        /// The game sends the achievement level as "progress"; each level pays once the coins that
+        /// config's achieve_reward lists for that achievement id and level.
+        /// </summary>
         static object AchieveReward(Request req)
         {
             User user = Auth(req);
-            string key = Int(req, "achieve_id") + ":" + Int(req, "progress");
-            if (!user.AchieveRewards.Add(key)) throw new Refused(400, "奖励已领取");
-            user.Coin += ConfigInt("server", "achieve_reward");
+            string id = Int(req, "achieve_id").ToString(), level = Int(req, "progress").ToString();
+            int reward = ConfigInt("server", "achieve_reward", id, level);
+            if (!user.AchieveRewards.Add(id + ":" + level)) throw new Refused(400, "奖励已领取");
+            user.Coin += reward;
             return Remain(user);
         }
 
@@ -357,14 +394,15 @@ namespace GameServer
             return Remain(user);
         }
 
-        /// <summary>A mission level pays once; login lists the completed levels as "challenge".</summary>
+        /// <summary>A mission level pays its own reward once; login lists the completed levels as "challenge".</summary>
         static object ChallengeReward(Request req)
         {
             User user = Auth(req);
             int level = Int(req, "level");
             if (user.Challenges.Contains(level)) throw new Refused(400, "奖励已领取");
+            int reward = ConfigInt("server", "challenge_reward", level.ToString());
             user.Challenges.Add(level);
-            user.Coin += ConfigInt("server", "challenge_reward");
+            user.Coin += reward;
             return new Dictionary<string, object> { ["remain_coin"] = user.Coin, ["level"] = level };
         }
 

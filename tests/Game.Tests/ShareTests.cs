@@ -21,12 +21,14 @@ namespace Game.Tests
         {
             string device = Play.NewDevice();
             string[] screens = Play.Run(device, "wait 2", "click _btnClose", "click _btnShare", "wait 1", "show",
-                "click _btnCopy", "show", "offline on", "click _btnClose", "click _btnShare", "show").Split("state:");
+                "click _btnCopy", "show", "click _btnShare", "click _btnWeChat", "wait 1", "show", "offline on", "click _btnClose", "click _btnShare", "show").Split("state:");
             Assert.Contains("_url \"http://share.example/u/", screens[0]);
             Assert.Contains("_gainCoin \"0 / 30\"", screens[0]);
             Assert.Contains("_message \"复制成功\"", screens[1]);
-            Assert.Contains("当前没有网络连接，无法进行分享!", screens[2]);
-            Assert.DoesNotContain("UIShareForGift", screens[2]);
+            Assert.DoesNotContain("UIShare(Clone)", screens[2]);
+            Assert.Contains("UIShareForGift(Clone)", screens[2]);
+            Assert.Contains("当前没有网络连接，无法进行分享!", screens[3]);
+            Assert.DoesNotContain("UIShareForGift", screens[3]);
 
             string shared = Play.Run(device, EndlessGameThenShareScoreToQQ);
             Assert.Contains("UIRestartGame(Clone)", shared);

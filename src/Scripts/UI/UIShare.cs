@@ -418,9 +418,9 @@ namespace Scripts.UI
         /// <param name="result"></param>
         public void ShareForGiftHandler(int reqID, ResponseState state, PlatformType type, Hashtable result)
         {
-            // Gift shares do not raise SHARE_SUCCESS, so this panel stays open after a gift share.
             if (state == ResponseState.Success)
             {
+                MessageHandler.Instance.notify(Messages.SHARE_SUCCESS);
             }
             else if (state == ResponseState.Fail)
             {

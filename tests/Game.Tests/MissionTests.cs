@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Scripts.Scenes;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MissionTests
+    {
+        // Level 4 (the last node on the map): 10 rings, 3 swishes required, reward 50.
+        private static readonly string[] Level4 = { "click UIMissionNode(Clone)/_btnMission", "click _btnStartMission", "wait 1" };
+
+        private static IEnumerable<string> SwishAll()
+        {
+            return Enumerable.Range(1, 10).Select(i => "contact ball ring" + i + "/hoop")
+                .Concat(new[] { "contact ball finishLine(Clone)", "wait 3" });
+        }
+
+        [Fact]
+        public void MapLevelFailRestartAndFinishPaysTheReward()
+        {
+            List<string> commands = new List<string> { "wait 2", "click _btnClose", "click _btnMission", "wait 1", "show" };
+            commands.AddRange(Level4);
+            commands.AddRange(new[] { "show", "tap", "contact ball ring1/frameTop", "wait 3", "show", "click _btnReStart", "wait 1", "show", "tap" });
+            commands.AddRange(SwishAll());
+            commands.Add("show");
+            string[] screens = Play.Run(Play.NewDevice(), commands.ToArray()).Split("state:");
+
+            Assert.Equal(4, screens[0].Split("UIMissionNode(Clone)").Length - 1);
+            Assert.Contains("world: ball ring1 ring2 ring3 ring4 ring5 ring6 ring7 ring8 ring9 ring10 finishLine(Clone)", screens[1]);
+            Assert.Contains("_txtFail \"距离终点还有10个篮筐\"", screens[2]);
+            Assert.Contains("world: ball ring1 ", screens[3]);
+            Assert.DoesNotContain("UIMissionFail", screens[3]);
+            Assert.Contains("UIMissionComplete(Clone)", screens[4]);
+            Assert.Contains("_txtReward \"奖励：+50\"", screens[4]);
+            Assert.Contains("_coin \"150\"", screens[4]);
+            Assert.Contains("(Prefab/Mission/mission_bg_1)", screens[4]);
+        }
+
+        [Fact]
+        public void RewardIsPaidOnlyTheFirstTimeInTheRunAndAfterARestart()
+        {
+            string device = Play.NewDevice();
+            List<string> commands = new List<string> { "wait 2", "click _btnClose", "click _btnMission", "wait 1" };
+            for (int i = 0; i < 2; i++)
+            {
+                commands.AddRange(Level4);
+                commands.Add("tap");
+                commands.AddRange(SwishAll());
+                commands.AddRange(new[] { "show", "click _btnComfirm" });
+            }
+            string[] screens = Play.Run(device, commands.ToArray()).Split("state:");
+            Assert.Contains("_txtReward \"奖励：+50\"", screens[0]);
+            Assert.Contains("_coin \"150\"", screens[0]);
+            Assert.Contains("_txtNoRewardMissionInfo \"顺利通过第4关\"", screens[1]);
+            Assert.DoesNotContain("_txtReward", screens[1]);
+            Assert.Contains("_coin \"150\"", screens[1]);
+
+            // A new start learns the completed level from the login reply.
+            string again = Play.Run(device, "wait 2", "click _btnMission", "wait 1", Level4[0], "show");
+            Assert.Contains("_txtNoRewardMissionInfo", again);
+            Assert.DoesNotContain("_txtReward", again);
+            Assert.Contains("_coin \"150\"", again);
+        }
+
+        [Fact]
+        public void SwishRequirementFailsOnceTheRemainingRingsCannotMeetIt()
+        {
+            MissionManager.Instance.Init();
+            SceneMission scene = new SceneMission();
+            typeof(SceneMission).GetField("_totalRingCount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scene, 10);
+
+            // Level 4 needs 3 swishes of its 10 rings.
+            MissionManager.Instance.CurrentMissionId = 4;
+            MissionManager.Instance.CurrentRingId = 1;
+            Assert.False(scene.HasFailToSwishRequire());
+            MissionManager.Instance.CurrentRingId = 8;
+            Assert.False(scene.HasFailToSwishRequire());
+            MissionManager.Instance.CurrentRingId = 9;
+            Assert.True(scene.HasFailToSwishRequire());
+
+            // A swish counts toward the requirement: one swish, then at ring 9 three are still possible.
+            MissionManager.Instance.CurrentRingId = 1;
+            scene.SwitchShoot();
+            MissionManager.Instance.CurrentRingId = 9;
+            Assert.False(scene.HasFailToSwishRequire());
+            MissionManager.Instance.CurrentRingId = 10;
+            Assert.True(scene.HasFailToSwishRequire());
+
+            // A level without a requirement never fails on it.
+            MissionManager.Instance.CurrentMissionId = 1;
+            MissionManager.Instance.CurrentRingId = 11;
+            Assert.False(scene.HasFailToSwishRequire());
+        }
+    }
+}
