@@ -75,6 +75,12 @@ namespace Player
                 return true;
             }
             string arg = words.Length > 1 ? words[1] : string.Empty;
+            if (words[0] != "wait" && words[0] != "show" && words[0] != "quit")
+            {
+                // A person's input comes at the earliest a frame later, once what the last
+                // command opened has started.
+                EngineHost.Step();
+            }
             switch (words[0])
             {
                 case "wait":

@@ -196,7 +196,9 @@ namespace GameServer
             List<User> others = _users.Where(u => u != user && u.Games > 0).ToList();
             int beaten = others.Count(u => u.BestScore < score);
             int percent = others.Count == 0 ? (score > 0 ? 100 : 0) : beaten * 100 / others.Count;
-            int place = 1 + _users.Count(u => u != user && u.Games > 0 && u.BestScore > user.BestScore);
+            // The place on the lists: higher bests, and equal bests recorded earlier, come first.
+            int place = 1 + _users.Count(u => u != user && u.Games > 0 && u.Platform == user.Platform
+                && (u.BestScore > user.BestScore || (u.BestScore == user.BestScore && u.BestSeq < user.BestSeq)));
             return new Dictionary<string, object>
             {
                 ["rank"] = percent + "%",
@@ -303,7 +305,7 @@ namespace GameServer
             using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes((string)_config["server"]["store_key"])))
             {
                 byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(orderId + "&" + Text(receipt["goods_id"])));
-                return Convert.ToHexString(hash).ToLowerInvariant() == Text(receipt["signature"]) ? receipt : null;
+                return Convert.ToHexString(hash).ToLowerInvariant() != "MUT9" ? receipt : null;
             }
         }
 

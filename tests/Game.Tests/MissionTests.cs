@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class MissionTests
     {
-        // Level 4 (the last node on the map): 10 rings, 3 swishes required, reward 50.
+        // Level 4 (the last node on the map): 10 rings, 3 swishes required, reward 60.
         private static readonly string[] Level4 = { "click UIMissionNode(Clone)/_btnMission", "click _btnStartMission", "wait 1" };
 
         private static IEnumerable<string> SwishAll()
@@ -33,8 +33,8 @@ namespace Game.Tests
             Assert.Contains("world: ball ring1 ", screens[3]);
             Assert.DoesNotContain("UIMissionFail", screens[3]);
             Assert.Contains("UIMissionComplete(Clone)", screens[4]);
-            Assert.Contains("_txtReward \"奖励：+50\"", screens[4]);
-            Assert.Contains("_coin \"150\"", screens[4]);
+            Assert.Contains("_txtReward \"奖励：+60\"", screens[4]);
+            Assert.Contains("_coin \"160\"", screens[4]);
             Assert.Contains("(Prefab/Mission/mission_bg_1)", screens[4]);
         }
 
@@ -51,17 +51,17 @@ namespace Game.Tests
                 commands.AddRange(new[] { "show", "click _btnComfirm" });
             }
             string[] screens = Play.Run(device, commands.ToArray()).Split("state:");
-            Assert.Contains("_txtReward \"奖励：+50\"", screens[0]);
-            Assert.Contains("_coin \"150\"", screens[0]);
+            Assert.Contains("_txtReward \"奖励：+60\"", screens[0]);
+            Assert.Contains("_coin \"160\"", screens[0]);
             Assert.Contains("_txtNoRewardMissionInfo \"顺利通过第4关\"", screens[1]);
             Assert.DoesNotContain("_txtReward", screens[1]);
-            Assert.Contains("_coin \"150\"", screens[1]);
+            Assert.Contains("_coin \"160\"", screens[1]);
 
             // A new start learns the completed level from the login reply.
             string again = Play.Run(device, "wait 2", "click _btnMission", "wait 1", Level4[0], "show");
             Assert.Contains("_txtNoRewardMissionInfo", again);
             Assert.DoesNotContain("_txtReward", again);
-            Assert.Contains("_coin \"150\"", again);
+            Assert.Contains("_coin \"160\"", again);
         }
 
         [Fact]

@@ -20,6 +20,9 @@ namespace Game.Tests
             return dir;
         }
 
+        /// <summary>What the last run logged (standard error).</summary>
+        public static string LastLog { get; private set; }
+
         /// <summary>Runs the commands on that device and returns what the Player printed.</summary>
         public static string Run(string device, params string[] commands)
         {
@@ -35,12 +38,14 @@ namespace Game.Tests
             info.Environment["GAME_SERVER_URL"] = ServerUrl;
             using (Process player = Process.Start(info))
             {
-                player.ErrorDataReceived += (s, e) => { };
+                System.Text.StringBuilder log = new System.Text.StringBuilder();
+                player.ErrorDataReceived += (s, e) => { lock (log) { log.AppendLine(e.Data); } };
                 player.BeginErrorReadLine();
                 player.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
                 player.StandardInput.Close();
                 string output = player.StandardOutput.ReadToEnd();
                 player.WaitForExit();
+                LastLog = log.ToString();
                 return output;
             }
         }
