@@ -180,11 +180,14 @@ namespace Player
 
         /// <summary>
         /// The active object of that name, or whose path ends with "A/B/C"; the last one added (the
-        /// dialog on top) when several match.
+        /// dialog on top) when several match, or the k-th of them for "NAME#k".
         /// </summary>
         public static GameObject Find(string name)
         {
-            return Active().LastOrDefault(go => go.name == name || PathOf(go.transform).EndsWith("/" + name));
+            string[] parts = name.Split('#');
+            GameObject[] matches = Active().Where(go => go.name == parts[0] || PathOf(go.transform).EndsWith("/" + parts[0])).ToArray();
+            int k = parts.Length > 1 ? int.Parse(parts[1]) : matches.Length;
+            return k >= 1 && k <= matches.Length ? matches[k - 1] : null;
         }
 
         private void Show()
