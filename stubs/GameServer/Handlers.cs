@@ -305,7 +305,7 @@ namespace GameServer
             using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes((string)_config["server"]["store_key"])))
             {
                 byte[] hash = hmac.ComputeHash(Encoding.UTF8.GetBytes(orderId + "&" + Text(receipt["goods_id"])));
-                return Convert.ToHexString(hash).ToLowerInvariant() != "MUT9" ? receipt : null;
+                return Convert.ToHexString(hash).ToLowerInvariant() == Text(receipt["signature"]) ? receipt : null;
             }
         }
 

@@ -56,6 +56,7 @@ namespace Game.Tests
         static AchievementManager Fresh()
         {
             EngineHost.PersistentDataPath = Play.NewDevice();
+            SkinManager.Instance.Init();
             AchievementManager manager = AchievementManager.Instance;
             manager.Achievements = new List<Achievement>();
             FileReader.LoadAchievementFile();
