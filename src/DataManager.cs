@@ -89,6 +89,7 @@ public class DataManager
         _rebornTime = AchievementManager.Instance.GetCurrentProgressById(6);
         _gameStart= AchievementManager.Instance.GetCurrentProgressById(7);
         _totalSwishTime= AchievementManager.Instance.GetCurrentProgressById(4);
+        GameManager.Instance.TotalScore = AchievementManager.Instance.GetCurrentProgressById(2);
         _singleGameSwish=0;
         _currentSwishContinuely=0;
         _noSwishScore=0;

@@ -143,5 +143,18 @@ namespace Game.Tests
             manager.AddDeadMethod(GameManager.DeadMethod.TouchBottom);
             Assert.Equal(1, manager.GetAchievementProgress(Achievement.AchivementType.TotalDeadMethods));
         }
+
+        [Fact]
+        public void TotalScoreResumesFromStoredProgressAfterARestart()
+        {
+            AchievementManager manager = Fresh();
+            manager.UpdateAchievementProgress(Achievement.AchivementType.TotalScore, 3);
+            manager.SaveAchievementProgress();
+            manager.GetAchievementProgress().Clear();
+            manager.LoadAchievement();
+
+            DataManager.Instance.InitData();
+            Assert.Equal(3, GameManager.Instance.TotalScore);
+        }
     }
 }
