@@ -239,8 +239,7 @@ public class AchievementManager
 
     public void AddScore(int score)
     {
-        // Stored as "score,count"; a different score clears the entry, so the next game starts
-        // over at count 1.
+        // Stored as "score,count"; a different score starts a new entry at count 1.
         string str = PlayerPrefs.GetString("LastSameScores", string.Empty);
         if (str == string.Empty)
         {
@@ -259,10 +258,10 @@ public class AchievementManager
             }
             else
             {
-                PlayerPrefs.SetString("LastSameScores", string.Empty);
+                sameCount = 1;
+                PlayerPrefs.SetString("LastSameScores", score + "," + sameCount);
             }
-            // After a mismatch the old count is still reported, but progress never drops, so the
-            // best run is kept.
+            // Progress never drops, so the best run is kept.
             AchievementManager.Instance.UpdateAchievementProgress(Achievement.AchivementType.SameScoreThreeTime, sameCount);
         }
 
@@ -354,7 +353,7 @@ public class AchievementManager
             // These two types take their value from live totals instead of saved progress.
             if (_achievementProgress[i].id == (int)Achievement.AchivementType.TotalAchievementCount)
             {
-                _achievementProgress[i].progress = Instance.TotalAchievements;
+                _achievementProgress[i].progress = Instance.AchievementCount;
             }
             else if(_achievementProgress[i].id == (int)Achievement.AchivementType.TotalSkinCount){
                 _achievementProgress[i].progress = SkinManager.Instance.GetCurrentSkins().Count;
@@ -388,8 +387,7 @@ public class AchievementManager
     }
 
     /// <summary>
-    /// TotalAchievementCount returns the sum of claimed levels, while UpdateSpecialAchievement
-    /// stores the count of all levels.
+    /// TotalAchievementCount returns the sum of claimed levels, as UpdateSpecialAchievement stores.
     /// </summary>
     public int GetCurrentProgressById(int id)
     {

@@ -776,7 +776,7 @@ public class GameManager : MonoBehaviour
             diff.offsetY = int.Parse(seg[1]);
             diff.lowAngle = int.Parse(seg[2]);
             diff.highAngle = int.Parse(seg[3]);
-            diff.scale = float.Parse(seg[4]);
+            diff.scale = float.Parse(seg[4], System.Globalization.CultureInfo.InvariantCulture);
             diff.normalPossible = int.Parse(seg[5]);
             diff.movingPossible = int.Parse(seg[6]);
             diff.rotationPossible = int.Parse(seg[7]);
@@ -948,8 +948,7 @@ public class GameManager : MonoBehaviour
             int remainCoin = int.Parse(data["remain"].ToString());
             Instance.CoinCount = remainCoin;
 
-            // Comment rewards are announced with the Achievement change type.
-            MessageHandler.Instance.notify<int, int>(Messages.COIN_CHANGED, 0, (int)CoinChangeType.Achievement);
+            MessageHandler.Instance.notify<int, int>(Messages.COIN_CHANGED, 0, (int)CoinChangeType.Comment);
             MessageHandler.Instance.notify(Messages.GET_COMMENT_COIN);
         }
     }
@@ -1161,14 +1160,13 @@ public class GameManager : MonoBehaviour
             times = (System.Collections.ArrayList)activityConfig["time"];
         }
 
-        for (int i = 0; i < currentIds.Count; i++)
+        for (int i = 0; i < currentIds.Count && i < times.Count; i++)
         {
             ActivityInfo info = new ActivityInfo();
             info.activityId = int.Parse(currentIds[i].ToString());
 
-            // The "time" list is indexed in step with "current", so it must have at least as many
-            // entries as there are activity ids. If "time" is missing, the empty default throws as
-            // soon as any id is present.
+            // The "time" list is indexed in step with "current"; an id without a time entry is
+            // skipped.
             Hashtable time = (Hashtable)times[i];
             info.startTime = time["start"].ToString();
             info.endTime = time["end"].ToString();
@@ -1209,13 +1207,12 @@ public class GameManager : MonoBehaviour
 
         //难度调整
         System.Collections.ArrayList difficulty = new System.Collections.ArrayList();
-        // With no "difficulty_v2" entry an empty list is passed, and SetDifficulty then clears the
-        // difficulties loaded from the local table.
+        // With no "difficulty_v2" entry the difficulties loaded from the local table are kept.
         if (gameConfig.ContainsKey("difficulty_v2"))
         {
             difficulty = (System.Collections.ArrayList)gameConfig["difficulty_v2"];
+            Instance.SetDifficulty(difficulty);
         }
-        Instance.SetDifficulty(difficulty);
 
     }
 
@@ -1257,7 +1254,7 @@ public class GameManager : MonoBehaviour
             if (int.TryParse(coin, out intCoin))
             {
                 Instance.CoinCount = intCoin;
-                MessageHandler.Instance.notify(Messages.COIN_CHANGED);
+                MessageHandler.Instance.notify<int, int>(Messages.COIN_CHANGED, 0, 0);
             }
         }
 

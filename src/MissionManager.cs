@@ -112,14 +112,14 @@ public class MissionManager {
 			string[] words = lines[i].Split(' ');
 			MissionConfig missionConfig = new MissionConfig();
 			missionConfig.id = int.Parse(words[0]);
-			missionConfig.scrollSpeed = float.Parse(words[1]);
-			missionConfig.gravityScale = float.Parse(words[2]);
-			missionConfig.upSpeed = float.Parse(words[3]);
-			missionConfig.linearDrag = float.Parse(words[4]);
-			missionConfig.angularDrag = float.Parse(words[5]);
-			missionConfig.fraction = float.Parse(words[6]);
-			missionConfig.reboundness = float.Parse(words[7]);
-			missionConfig.restoreSpeed = float.Parse(words[8]);
+			missionConfig.scrollSpeed = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.gravityScale = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.upSpeed = float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.linearDrag = float.Parse(words[4], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.angularDrag = float.Parse(words[5], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.fraction = float.Parse(words[6], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.reboundness = float.Parse(words[7], System.Globalization.CultureInfo.InvariantCulture);
+			missionConfig.restoreSpeed = float.Parse(words[8], System.Globalization.CultureInfo.InvariantCulture);
 			missionConfig.missionDesc = words[9];
 			missionConfig.missionReward = int.Parse(words[10]);
 			missionConfig.colorfulId = int.Parse(words[11]);
@@ -156,9 +156,9 @@ public class MissionManager {
 			// rings.
 			missionRingConfig.id = int.Parse(words[0]);
 			missionRingConfig.type = int.Parse(words[1]);
-			missionRingConfig.distance = float.Parse(words[2]);
-			missionRingConfig.scale = float.Parse(words[3]);
-			missionRingConfig.rotation = float.Parse(words[4]);
+			missionRingConfig.distance = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+			missionRingConfig.scale = float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture);
+			missionRingConfig.rotation = float.Parse(words[4], System.Globalization.CultureInfo.InvariantCulture);
 
 			if(_missionRingConfigs.ContainsKey(missionRingConfig.id)) {
 				_missionRingConfigs[missionRingConfig.id].Add(missionRingConfig);
@@ -205,6 +205,7 @@ public class MissionManager {
 		// Order matters: the lists must exist before LoadPlayedMissions clears one of them, and
 		// configs must be loaded before LoadMissions looks them up.
 		LoadMissionConfig();
+		LoadMissionRingConfig();
 		LoadPlayedMissions();
 		LoadMissions();
 

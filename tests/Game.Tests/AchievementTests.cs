@@ -138,6 +138,10 @@ namespace Game.Tests
             manager.AddScore(8);
             manager.AddScore(9);
             Assert.Equal(2, manager.GetAchievementProgress(Achievement.AchivementType.SameScoreThreeTime));
+            manager.AddScore(10);
+            manager.AddScore(10);
+            manager.AddScore(10);
+            Assert.Equal(3, manager.GetAchievementProgress(Achievement.AchivementType.SameScoreThreeTime));
 
             manager.AddDeadMethod(GameManager.DeadMethod.TouchBottom);
             manager.AddDeadMethod(GameManager.DeadMethod.TouchBottom);

@@ -1,7 +1,11 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Scripts.Core.Resource;
+using Scripts.Logic.GameObjects;
 using Scripts.Scenes;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -62,6 +66,38 @@ namespace Game.Tests
             Assert.Contains("_txtNoRewardMissionInfo", again);
             Assert.DoesNotContain("_txtReward", again);
             Assert.Contains("_coin \"160\"", again);
+        }
+
+        [Fact]
+        public void TablesAndLevelFilesKeepTheirDotDecimalsUnderACommaLocaleAndLoadEveryRingLayout()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                MissionManager.Instance.Init();
+                Assert.Equal(-0.044f, MissionManager.Instance.GetMissionConfigById(1).scrollSpeed);
+                Assert.Equal(new[] { 6, 8, 8, 10 }, MissionManager.Instance.Missions.Select(m => m.ringConfig.Count));
+                Assert.Equal(1.2f, MissionManager.Instance.Missions[0].ringConfig[0].scale);
+
+                // Level 4's file ends with a newline; its first ring is 1.2 wide, its second at y 0.5.
+                SceneMission scene = new SceneMission();
+                GameObject root = new GameObject("GameObjects");
+                typeof(SceneMission).GetField("_gameObjectsRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scene, root);
+                typeof(SceneMission).GetField("_ball", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(scene, ResLoad.Get("prefab/ball", ResideType.None, 0).GetGameObject().GetComponent<Ball>());
+                MissionManager.Instance.CurrentMissionId = 4;
+                MissionManager.Instance.CurrentRingId = 1;
+                scene.InitRings(1);
+                Assert.Equal(10, typeof(SceneMission).GetField("_totalRingCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scene));
+                Assert.Equal(1.2f, root.transform.GetChild(0).localScale.x);
+                Assert.Equal(0.5f, root.transform.GetChild(1).position.y);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                EngineHost.Reset();
+            }
         }
 
         [Fact]

@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
@@ -19,11 +23,31 @@ namespace Game.Tests
             Assert.Contains("_coin \"100\"", second);
             Assert.DoesNotContain("UINewUserReward", second);
 
-            // Offline the menu opens on what the device stored (the login's coins are not stored).
+            // Offline the menu opens on what the device stored from the last login.
             string offline = Play.Run(device, "offline on", "wait 2", "show");
             Assert.Contains("UIMain(Clone)", offline);
+            Assert.Contains("_coin \"100\"", offline);
             Assert.Contains("_bestScore \"0\"", offline);
             Assert.DoesNotContain("UINewUserReward", offline);
+        }
+
+        [Fact]
+        public void ConfigWithoutDifficultiesOrActivityTimesKeepsTheLocalTableAndReadsTheRest()
+        {
+            Hashtable config = (Hashtable)((Hashtable)JSON.JsonDecode(File.ReadAllText(
+                Path.Combine(AppContext.BaseDirectory, "GameServerData", "config.json"))))["platform_config"];
+            ((Hashtable)config["game_config"]).Remove("difficulty_v2");
+            ((Hashtable)config["activity_switch"]).Remove("time");
+            config["store_switch"] = "0";
+            GameManager.Instance.Difficulties.Clear();
+            typeof(GameManager).GetMethod("LoadDifficulty", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameManager.Instance, null);
+            int local = GameManager.Instance.Difficulties.Count;
+            GameManager.Instance.StoreSwitch = true;
+
+            GameManager.DealWithConfigs(new Hashtable { { "data", config } });
+            Assert.True(local > 0);
+            Assert.Equal(local, GameManager.Instance.Difficulties.Count);
+            Assert.False(GameManager.Instance.StoreSwitch);
         }
     }
 }

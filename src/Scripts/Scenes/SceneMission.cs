@@ -140,7 +140,7 @@ namespace Scripts.Scenes {
 
             string text = FileReader.ReadFile("/Tables/Levels/level_" + MissionManager.Instance.CurrentMissionId + ".txt");
             Debug.LogWarning("unity_levels:" + text);
-            string[] lines = text.Split('\n');
+            string[] lines = text.Split(new char[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
             float lastX = 0;
             float beginX = 0;
             float betweenRingsWidth = 2f;
@@ -152,15 +152,15 @@ namespace Scripts.Scenes {
                 if (int.Parse(row[0]) >= MissionManager.Instance.CurrentRingId) {
                     RingFactory.RingConfig config = new RingFactory.RingConfig();
                     config._ringType = (RingFactory.RingType)int.Parse(row[1]);
-                    config._rotation = float.Parse(row[2]);
-                    config._lineRotation = float.Parse(row[3]);
-                    config._scale = float.Parse(row[7]);
+                    config._rotation = float.Parse(row[2], System.Globalization.CultureInfo.InvariantCulture);
+                    config._lineRotation = float.Parse(row[3], System.Globalization.CultureInfo.InvariantCulture);
+                    config._scale = float.Parse(row[7], System.Globalization.CultureInfo.InvariantCulture);
                     if (MissionManager.Instance.CurrentRingId == int.Parse(row[0])) {
-                        beginX = float.Parse(row[4]);
+                        beginX = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
                     }
                     RingBase ringObj = RingFactory.GetRingByConfig(config,
-                        new Vector3(float.Parse(row[4]) - beginX + betweenRingsWidth, float.Parse(row[5]), float.Parse(row[6])));
-                    lastX = float.Parse(row[4]) - beginX + betweenRingsWidth;
+                        new Vector3(float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture) - beginX + betweenRingsWidth, float.Parse(row[5], System.Globalization.CultureInfo.InvariantCulture), float.Parse(row[6], System.Globalization.CultureInfo.InvariantCulture)));
+                    lastX = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture) - beginX + betweenRingsWidth;
                     ringObj.RingId = int.Parse(row[0]);
                     ringObj.SetFollowTarget(_ball.gameObject);
                     ringObj.transform.SetParent(_gameObjectsRoot.transform);
@@ -254,9 +254,9 @@ namespace Scripts.Scenes {
             if(_camera != null) {
                 if (_camera.GetComponent<FollowTarget>() != null) {
                     _camera.GetComponent<FollowTarget>().SetFollowTarget(gameObject, offset);
+                } else {
+                    _camera.transform.position = Vector3.zero;
                 }
-            } else {
-                _camera.transform.position = Vector3.zero;
             }
         }
 

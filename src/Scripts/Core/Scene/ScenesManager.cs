@@ -72,6 +72,7 @@ namespace Scripts.Core.Scene
         {
             _sceneCache = new Dictionary<string, SceneBase>();
             _sceneStack = new Stack<SceneBase>();
+            _worldCamera = GameObject.Find("camera");
         }
 
         /// <summary>

@@ -107,14 +107,14 @@ namespace Scripts.Logic.GameObjects
             }
             jumped = true;
             SoundManager.instance.PlayAudioEffect("click");
-            // Each jump replaces the wing tween: the old one is paused, the wing reset to 0°, then
+            // Each jump replaces the wing tween: the old one is killed, the wing reset to 0°, then
             // it flaps to 120° in 0.1 s and back in 0.2 s. _wingSequence has two slots, so there
             // must be no more than two wings.
             for (int i = 0; i < _wings.Length; i++)
             {
-                // On the first jump the slots are still null, so this Pause goes through the
+                // On the first jump the slots are still null, so this Kill goes through the
                 // DOTween extension method rather than an instance call.
-                _wingSequence[i].Pause();
+                _wingSequence[i].Kill();
                 _wingSequence[i] = DOTween.Sequence();
                 Vector3 v3 = new Vector3(0, 0, 0);
                 _wings[i].transform.localRotation = Quaternion.Euler(v3);
