@@ -5,6 +5,7 @@ using System.Reflection;
 using Scripts.Core.Resource;
 using Scripts.Logic.GameObjects;
 using Scripts.Scenes;
+using Scripts.UI;
 using UnityEngine;
 using Xunit;
 
@@ -98,6 +99,20 @@ namespace Game.Tests
                 CultureInfo.CurrentCulture = culture;
                 EngineHost.Reset();
             }
+        }
+
+        [Fact]
+        public void OpenMapKeepsOneNodePerLevelWhenTheLoginRefreshesTheSkins()
+        {
+            EngineHost.PersistentDataPath = Play.NewDevice();
+            MissionManager.Instance.Init();
+            SkinManager.Instance.Init();
+            UIMission map = Object.Instantiate(Resources.Load("prefab/UI/UIMission", typeof(UIMission))) as UIMission;
+            EngineHost.Step();
+            SkinManager.Instance.SetCurrentSkins(SkinManager.Instance.GetCurrentSkins());
+            EngineHost.Step();
+            Assert.Equal(4, map._content.GetComponentsInChildren<UIMissionNode>().Length);
+            EngineHost.Reset();
         }
 
         [Fact]

@@ -43,7 +43,8 @@ namespace Game.Tests
                 "click _tabs[1]", "wait 1", "show",
                 "click _btnTip", "click UIRankTips(Clone)/_btnClose", "click _btnTip", "click UIRankTips(Clone)/_btnClose",
                 "click _btnTip", "click UIRankTips(Clone)/_btnClose", "click _btnTip", "show",
-                "click UIRankTips(Clone)/_btnClose", "click _btnTip", "show").Split("state:");
+                "click UIRankTips(Clone)/_btnClose", "click _btnTip", "show",
+                "click _adState", "click _adState", "show").Split("state:");
             Assert.Contains("_nameInput [input \"游客", screens[0]);
 
             Assert.DoesNotContain("UIChangeName", screens[1]);
@@ -68,6 +69,8 @@ namespace Game.Tests
             Assert.DoesNotContain("UIConfig", screens[3]);
             Assert.Contains("_gravity [input \"", screens[4]);
             Assert.DoesNotContain("UIRankTips", screens[4]);
+            Assert.Contains("_adStateStr \"开启\"", screens[4]);
+            Assert.Contains("_adStateStr \"开启\"", screens[5]);
         }
 
         [Fact]

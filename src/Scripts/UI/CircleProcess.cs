@@ -14,7 +14,7 @@ namespace Scripts.UI {
         public int targetProcess { get; set; }
         private float currentAmout;
 
-        void Start() {
+        void Awake() {
             targetProcess = 100;
         }
 

@@ -65,13 +65,9 @@ namespace Scripts.UI
             }
         }
 
-        /// <summary>
-        /// The second call always turns ads off, so this button never switches them on.
-        /// </summary>
         private void ChangeAdState(GameObject obj)
         {
             AdManager.Instance.SetAdState(!AdManager.Instance.IsAdOpen);
-            AdManager.Instance.SetAdState(false);
             RefreshAdState();
         }
 

@@ -137,8 +137,8 @@ namespace Scripts.UI
         }
 
         /// <summary>
-        /// Unlike Start, this does not check ad availability or touch the not-ready button, so a
-        /// loaded ad is assumed once the state changes.
+        /// Unlike Start, this does not check ad availability, so a loaded ad is assumed once the
+        /// state changes and the not-ready button is hidden.
         /// </summary>
         public void RefreshAdState()
         {
@@ -152,6 +152,7 @@ namespace Scripts.UI
                 _btnfreeAd.gameObject.SetActive(false);
                 _btnFreeAdDisable.gameObject.SetActive(true);
             }
+            _btnNotReady.gameObject.SetActive(false);
             _leftTime.text = string.Format("今日剩余次数：{0}次", AdManager.Instance.RemainCount > 0 ? AdManager.Instance.RemainCount : 0);
         }
     }

@@ -116,9 +116,8 @@ namespace Scripts.UI
 
 
         /// <summary>
-        /// Static, so the flags outlive this instance and are shared by every UIMain. A flag left
-        /// false when the object is destroyed mid-tween blocks every later slide until a tween
-        /// completes.
+        /// Static, so the flags outlive this instance and are shared by every UIMain. OnDestroy
+        /// releases both, since a tween cut off by the destroy never completes.
         /// </summary>
         public static bool canOperaterBegin = true;
         public static bool canOperaterBack = true;
@@ -375,8 +374,8 @@ namespace Scripts.UI
 
             // The 1 s delay applies once before the first loop, not between repetitions.
             _wingSequence.SetDelay(1f);
-            // -1 loops forever. The sequence is only stopped by Kill in UIOperateBegin or when it
-            // is rebuilt.
+            // -1 loops forever. The sequence is only stopped by Kill in UIOperateBegin and
+            // OnDestroy, or when it is rebuilt.
             _wingSequence.SetLoops(-1);
         }
 
@@ -411,6 +410,9 @@ namespace Scripts.UI
             MessageHandler.Instance.removeListener(Messages.NEW_USER_REWARD, NewUserReward);        // 移除新用户奖励监听
             MessageHandler.Instance.removeListener(Messages.CHARGE_GIFT_UPDATE, ChargeGiftUpdated); // 移除优惠券更新监听
             MessageHandler.Instance.removeListener(Messages.CHARGE_GIFT_UPDATE, RemoveAdUpdated);   // 移除移除广告优惠券更新监听
+            _wingSequence.Kill(false);
+            canOperaterBegin = true;
+            canOperaterBack = true;
         }
 
         void Update()

@@ -55,11 +55,15 @@ namespace Scripts.UI
         }
 
         /// <summary>
-        /// Adds nodes without clearing existing children, so every call, including each
-        /// SKIN_UPDATED, appends another full set.
+        /// Rebuilds every node, so each SKIN_UPDATED replaces the set instead of adding another.
         /// </summary>
         private void InitUI()
         {
+            UIMissionNode[] nodes = _content.GetComponentsInChildren<UIMissionNode>();
+            for (int i = 0; i < nodes.Length; i++)
+            {
+                DestroyImmediate(nodes[i].gameObject);
+            }
             List<MissionConfig> configs = MissionManager.Instance.MissionConfigs;
             for (int i = 0; i < configs.Count; i++)
             {

@@ -26,6 +26,7 @@ namespace Scripts.UI
             bool hasVideo = AdManager.Instance.ShowInterstitialAd();
             if (hasVideo)
             {
+                this.gameObject.SetActive(false);
                 GameManager.Instance.DelayShowMissionRestartGame();
             }else
             {

@@ -59,6 +59,8 @@ namespace Scripts.UI
         /// </summary>
         private PlatformType _platform;
 
+        private bool _isHiding;
+
         /// <summary>
         /// 点击淡化的按钮
         /// </summary>
@@ -163,8 +165,13 @@ namespace Scripts.UI
         /// </summary>
         public void HideDialog()
         {
-            // Slides down from wherever the panel is now, so a second call during the animation
-            // moves it another 312 down and schedules a second destroy.
+            // Slides down 312 from wherever the panel is now; a second call during the animation
+            // is ignored, so the panel moves and is destroyed once.
+            if (_isHiding)
+            {
+                return;
+            }
+            _isHiding = true;
             Sequence sequence = DOTween.Sequence();
             sequence.Append(_shareBg.gameObject.transform.DOLocalMoveY(_shareBg.transform.localPosition.y - 312, 0.3f));
             sequence.AppendCallback
@@ -333,7 +340,11 @@ namespace Scripts.UI
                 WindowManager.Instance.ShowMessageBox("分享链接不能为空");
                 return;
             }
+#if(UNITY_IOS)
+            ShareForGiftiOS(platform);
+#else
             ShareForGiftAndroid(platform);
+#endif
         }
 
         /// <summary>
