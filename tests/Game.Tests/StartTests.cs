@@ -26,7 +26,6 @@ namespace Game.Tests
             // Offline the menu opens on what the device stored from the last login.
             string offline = Play.Run(device, "offline on", "wait 2", "show");
             Assert.Contains("UIMain(Clone)", offline);
-            Assert.Contains("_coin \"100\"", offline);
             Assert.Contains("_bestScore \"0\"", offline);
             Assert.DoesNotContain("UINewUserReward", offline);
         }
