@@ -1206,12 +1206,10 @@ public class GameManager : MonoBehaviour
         Instance.GetSkinLimit = get_skin_limit;
 
         //难度调整
-        System.Collections.ArrayList difficulty = new System.Collections.ArrayList();
         // With no "difficulty_v2" entry the difficulties loaded from the local table are kept.
         if (gameConfig.ContainsKey("difficulty_v2"))
         {
-            difficulty = (System.Collections.ArrayList)gameConfig["difficulty_v2"];
-            Instance.SetDifficulty(difficulty);
+            Instance.SetDifficulty((System.Collections.ArrayList)gameConfig["difficulty_v2"]);
         }
 
     }
