@@ -418,7 +418,7 @@ public class AchievementManager
         {
             return;
         }
-        int index = int.Parse(objs[0].ToString());
+        int achievementId = int.Parse(objs[0].ToString());
         int level = int.Parse(objs[1].ToString());
         for (int i = 0; i < _achievements.Count; i++)
         {
@@ -426,9 +426,9 @@ public class AchievementManager
             {
                 // Pays out the coins once for each matching entry, then saves the level and
                 // uploads it.
-                if (_achievements[i].infos[j].id == index && _achievements[i].infos[j].level == level)
+                if (_achievements[i].infos[j].id == achievementId && _achievements[i].infos[j].level == level)
                 {
-                    UpdateAchievementLevel((Achievement.AchivementType)index, level);
+                    UpdateAchievementLevel((Achievement.AchivementType)achievementId, level);
                     MessageHandler.Instance.notify<int, int>(Messages.COIN_CHANGED, _achievements[i].infos[j].coin, (int)SourceType.SourceAchievementType);
                     MessageHandler.Instance.notify(Messages.ACHIEVEMENT_STATE_CHANGED);
                     Network.Instance.UpLoadAchievement(null);
@@ -591,7 +591,7 @@ public class Achievement
     public AchivementType achivementType;
     public List<AchievementInfo> infos = new List<AchievementInfo>();
 
-    public int currentProgress = -1;
+    public int currentLevelIndex = -1;
 
     public Achievement()
     {
@@ -629,20 +629,20 @@ public class Achievement
                     && AchievementManager.Instance.HasTakenReward(infos[i].id, infos[i].level) == false)
                 || (progress >= infos[i].condition && i == infos.Count - 1))
             {
-                currentProgress = i;
+                currentLevelIndex = i;
                 break;
             }
         }
-        // Throws if there are no entries, because currentProgress keeps its -1 default.
-        info.coin = infos[currentProgress].coin;
-        info.desc = infos[currentProgress].desc;
-        info.level = infos[currentProgress].level;
-        info.name = infos[currentProgress].name;
-        info.id = infos[currentProgress].id;
-        info.hideType = infos[currentProgress].hideType;
-        info.condition = infos[currentProgress].condition;
+        // Throws if there are no entries, because currentLevelIndex keeps its -1 default.
+        info.coin = infos[currentLevelIndex].coin;
+        info.desc = infos[currentLevelIndex].desc;
+        info.level = infos[currentLevelIndex].level;
+        info.name = infos[currentLevelIndex].name;
+        info.id = infos[currentLevelIndex].id;
+        info.hideType = infos[currentLevelIndex].hideType;
+        info.condition = infos[currentLevelIndex].condition;
         info.currentProgress = progress;
-        info.canGetReward = progress >= infos[currentProgress].condition
+        info.canGetReward = progress >= infos[currentLevelIndex].condition
                             && AchievementManager.Instance.HasTakenReward(info.id, info.level) == false;
         // Treats max level as level number equal to the entry count, which assumes levels run 1
         // through the count.

@@ -227,17 +227,17 @@ public class GameManager : MonoBehaviour
 
     void InitShareIDs()
     {
-        using (AndroidJavaClass xx = new AndroidJavaClass("com.torlatia.jumpball.config.ChannelConfig"))
+        using (AndroidJavaClass channelConfigClass = new AndroidJavaClass("com.torlatia.jumpball.config.ChannelConfig"))
         {
-            if (xx != null)
+            if (channelConfigClass != null)
             {
-                Configs.Instance.WX_ID = xx.GetStatic<string>("WX_ID").ToString();
-                Configs.Instance.WX_KEY = xx.GetStatic<string>("WX_KEY").ToString();
-                Configs.Instance.QQ_ID = xx.GetStatic<string>("QQ_ID").ToString();
-                Configs.Instance.QQ_KEY = xx.GetStatic<string>("QQ_KEY").ToString();
-                Configs.Instance.SINA_ID = xx.GetStatic<string>("SINA_ID").ToString();
-                Configs.Instance.SINA_KEY = xx.GetStatic<string>("SINA_KEY").ToString();
-                Configs.Instance.MarketName = xx.GetStatic<string>("MARKET_NAME").ToString();
+                Configs.Instance.WX_ID = channelConfigClass.GetStatic<string>("WX_ID").ToString();
+                Configs.Instance.WX_KEY = channelConfigClass.GetStatic<string>("WX_KEY").ToString();
+                Configs.Instance.QQ_ID = channelConfigClass.GetStatic<string>("QQ_ID").ToString();
+                Configs.Instance.QQ_KEY = channelConfigClass.GetStatic<string>("QQ_KEY").ToString();
+                Configs.Instance.SINA_ID = channelConfigClass.GetStatic<string>("SINA_ID").ToString();
+                Configs.Instance.SINA_KEY = channelConfigClass.GetStatic<string>("SINA_KEY").ToString();
+                Configs.Instance.MarketName = channelConfigClass.GetStatic<string>("MARKET_NAME").ToString();
                 _ssdk.SetWXKey(Configs.Instance.WX_ID, Configs.Instance.WX_KEY);
                 _ssdk.SetQQKey(Configs.Instance.QQ_ID, Configs.Instance.QQ_KEY);
                 _ssdk.SetSinaKey(Configs.Instance.SINA_ID, Configs.Instance.SINA_KEY);
@@ -715,13 +715,13 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void LoadShieldWord()
     {
-        string[] files = null;
+        string[] lines = null;
         try
         {
             string fileText = FileReader.ReadFile("/Tables/shield_word.txt");
             // This table is split on "\n" alone, so on "\r\n" files every word keeps a trailing
             // "\r".
-            files = fileText.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            lines = fileText.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (Exception)
         {
@@ -730,11 +730,11 @@ public class GameManager : MonoBehaviour
 
         // If the file cannot be read, the word list stays empty and IsNameValid accepts every
         // name.
-        if (files == null) return;
+        if (lines == null) return;
 
-        for (int i = 0; i < files.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            _shieldWord.Add(files[i]);
+            _shieldWord.Add(lines[i]);
         }
     }
 
@@ -749,13 +749,13 @@ public class GameManager : MonoBehaviour
 
     void LoadDifficulty()
     {
-        string[] files = null;
+        string[] lines = null;
         try
         {
             string fileText = FileReader.ReadFile("/Tables/difficulty.txt");
             // Lines are split on "\r\n". A file saved with plain "\n" line endings comes through
             // as a single line.
-            files = fileText.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            lines = fileText.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (Exception)
         {
@@ -763,14 +763,14 @@ public class GameManager : MonoBehaviour
             Debug.LogWarning("Read file fail/Tables/difficulty.txt");
         }
 
-        if (files == null) return;
+        if (lines == null) return;
 
-        for (int i = 0; i < files.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
             // Each line holds 10 space-separated values in this order: ringCount, offsetY,
             // lowAngle, highAngle, scale, normal, moving, rotation, false and change weights. A
             // short line throws, and nothing after it is loaded.
-            string[] seg = files[i].Split(' ');
+            string[] seg = lines[i].Split(' ');
             Difficulty diff = new Difficulty();
             diff.ringCount = int.Parse(seg[0]);
             diff.offsetY = int.Parse(seg[1]);
@@ -1003,22 +1003,22 @@ public class GameManager : MonoBehaviour
         if (data.Contains("ad_order"))
         {
             System.Collections.ArrayList ad_order = (System.Collections.ArrayList)data["ad_order"];
-            Hashtable hashtable = new Hashtable();
-            hashtable.Add("ad_order", ad_order);
+            Hashtable adConfig = new Hashtable();
+            adConfig.Add("ad_order", ad_order);
             using (AndroidJavaClass adUtil = new AndroidJavaClass("com.torlatia.jumpball.ad.ADUtil"))
             {
                 if (adUtil != null)
                 {
-                    adUtil.CallStatic("setAdConfig", JSON.JsonEncode(hashtable));
+                    adUtil.CallStatic("setAdConfig", JSON.JsonEncode(adConfig));
                 }
             }
         }
 
         if (data.Contains("condition"))
         {
-            Hashtable hashtable = (Hashtable)data["condition"];
-            Configs.Instance.InterAdScore = int.Parse(hashtable["score"].ToString());
-            Configs.Instance.InterAdGameTime = int.Parse(hashtable["count"].ToString());
+            Hashtable condition = (Hashtable)data["condition"];
+            Configs.Instance.InterAdScore = int.Parse(condition["score"].ToString());
+            Configs.Instance.InterAdGameTime = int.Parse(condition["count"].ToString());
             Debug.LogWarning("torlatia_ad--------unity AdScore :" + Configs.Instance.InterAdScore);
             Debug.LogWarning("torlatia_ad--------unity InterAdGameTime :" + Configs.Instance.InterAdGameTime);
         }
@@ -1267,18 +1267,18 @@ public class GameManager : MonoBehaviour
         }
         PlayerPrefs.SetString("NickName", Instance.NickName);
         System.Collections.ArrayList user_skin = (System.Collections.ArrayList)data["user_skin"];
-        List<Skin> temp_skin_ids = new List<Skin>();
+        List<Skin> serverSkins = new List<Skin>();
         for (int i = 0; i < user_skin.Count; i++)
         {
             Skin skin = SkinManager.Instance.GetSkinById(int.Parse(((Hashtable)user_skin[i])["skin_id"].ToString()));
             skin.time_stamp = ((Hashtable)user_skin[i])["time"].ToString();
-            temp_skin_ids.Add(skin);
+            serverSkins.Add(skin);
         }
         // Server skins replace local ones only when the server lists more of them. Either way the
         // current set is saved.
-        if (temp_skin_ids.Count > SkinManager.Instance.GetCurrentSkins().Count)
+        if (serverSkins.Count > SkinManager.Instance.GetCurrentSkins().Count)
         {
-            SkinManager.Instance.SetCurrentSkins(temp_skin_ids);
+            SkinManager.Instance.SetCurrentSkins(serverSkins);
         }
         SkinManager.Instance.SaveSkins();
 

@@ -568,9 +568,9 @@ namespace Scripts.UI
                 MissionManager.Instance.NeedShowMissionReward = false;
                 PlayerPrefs.SetInt("MissionRedPoint", 1);
                 GameManager.Instance.CurrentState = GameManager.GameState.Pause;
-                UIMission achievement = Instantiate(Resources.Load("prefab/UI/UIMission", typeof(UIMission))) as UIMission;
+                UIMission uiMission = Instantiate(Resources.Load("prefab/UI/UIMission", typeof(UIMission))) as UIMission;
                 // 切换到挑战成长目标的场景
-                ScenesManager.Instance.CurrentScene().AddDialog(achievement.gameObject, "UIMission");
+                ScenesManager.Instance.CurrentScene().AddDialog(uiMission.gameObject, "UIMission");
             }
             else
             {
@@ -595,8 +595,8 @@ namespace Scripts.UI
         {
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
-                UIRank achievement = Instantiate(Resources.Load("prefab/UI/UIRank", typeof(UIRank))) as UIRank;
-                achievement.transform.SetParent(GameManager.Instance.UIRoot.transform, false);
+                UIRank uiRank = Instantiate(Resources.Load("prefab/UI/UIRank", typeof(UIRank))) as UIRank;
+                uiRank.transform.SetParent(GameManager.Instance.UIRoot.transform, false);
             }
             else
             {

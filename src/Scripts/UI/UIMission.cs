@@ -67,9 +67,9 @@ namespace Scripts.UI
             List<MissionConfig> configs = MissionManager.Instance.MissionConfigs;
             for (int i = 0; i < configs.Count; i++)
             {
-                UIMissionNode missions = Instantiate(Resources.Load("prefab/UI/UIMissionNode", typeof(UIMissionNode))) as UIMissionNode;
-                missions.SetMissionId(configs[i].id);
-                missions.transform.SetParent(_content.transform, false);
+                UIMissionNode node = Instantiate(Resources.Load("prefab/UI/UIMissionNode", typeof(UIMissionNode))) as UIMissionNode;
+                node.SetMissionId(configs[i].id);
+                node.transform.SetParent(_content.transform, false);
             }
         }
 

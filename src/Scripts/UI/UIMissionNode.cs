@@ -18,9 +18,9 @@ namespace Scripts.UI
 
         void Start()
         {
-            Button go = _btnMission.GetComponent<Button>();
-            go.onClick.RemoveAllListeners();
-            go.onClick.AddListener(() => {
+            Button btn = _btnMission.GetComponent<Button>();
+            btn.onClick.RemoveAllListeners();
+            btn.onClick.AddListener(() => {
                 MissionBtnClicked();
             });
             _txtMisionId.text = _missionId.ToString();

@@ -218,7 +218,7 @@ namespace Scripts.UI
             if (!_hasLoadedRank[1] && GetCurrentRankList(1).Count>0)
             {
                 _hasLoadedRank[1] = true;
-                StartCoroutine(Add_RankInfo(2));
+                StartCoroutine(AddAllRankInfo(2));
             }
             RequestLocation();
         }
@@ -229,7 +229,7 @@ namespace Scripts.UI
             if (!_hasLoadedRank[2] && GetCurrentRankList(2).Count > 0)
             {
                 _hasLoadedRank[2] = true;
-                StartCoroutine(Add_RankInfo(3));
+                StartCoroutine(AddAllRankInfo(3));
             }
             RequestLocation();
         }
@@ -402,11 +402,11 @@ namespace Scripts.UI
             if (!_hasLoadedRank[rank - 1] && GetCurrentRankList(rank-1).Count>0)
             {
                 _hasLoadedRank[rank - 1] = true;
-                StartCoroutine(Add_RankInfo(rank));
+                StartCoroutine(AddAllRankInfo(rank));
             }
         }
 
-        private IEnumerator Add_RankInfo(int rankId)
+        private IEnumerator AddAllRankInfo(int rankId)
         {
             // Batches run one after another. For example, 25 entries become batches starting at 0,
             // 10 and 20.

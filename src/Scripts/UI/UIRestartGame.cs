@@ -147,9 +147,9 @@ namespace Scripts.UI
         public void ShareBtnClicked(GameObject obj)
         {
             TrackingManager.Instance.RecordEvent("share_score_clicked", "clicked", "1");
-            var dialogAchive = Instantiate(Resources.Load("prefab/UI/UIShare", typeof(UIShare))) as UIShare;
-            dialogAchive.SetShareType(UIShare.ShareType.Score);
-            ScenesManager.Instance.CurrentScene().AddDialog(dialogAchive.gameObject, "UIShare(Clone)");
+            var uiShare = Instantiate(Resources.Load("prefab/UI/UIShare", typeof(UIShare))) as UIShare;
+            uiShare.SetShareType(UIShare.ShareType.Score);
+            ScenesManager.Instance.CurrentScene().AddDialog(uiShare.gameObject, "UIShare(Clone)");
         }
 
         public void HomeBtnClicked(GameObject obj)
@@ -205,8 +205,8 @@ namespace Scripts.UI
 
                 PlayerPrefs.SetInt("MissionRedPoint", 1);
                 GameManager.Instance.CurrentState = GameManager.GameState.Pause;
-                var dialogAchive = Instantiate(Resources.Load("prefab/UI/UIMission", typeof (UIMission))) as UIMission;
-                ScenesManager.Instance.CurrentScene().AddDialog(dialogAchive.gameObject, "UIMission");
+                var uiMission = Instantiate(Resources.Load("prefab/UI/UIMission", typeof (UIMission))) as UIMission;
+                ScenesManager.Instance.CurrentScene().AddDialog(uiMission.gameObject, "UIMission");
             }
             Destroy(_goToLevels.gameObject, 0.2f);
         }

@@ -256,10 +256,10 @@ namespace Scripts.UI
 		/// </summary>
 		private void LotteryResult(LotteryType type)
 		{
-			int index = SkinManager.Instance.GetRandomBall(type);
-			Skin skin = SkinManager.Instance.GetSkinById(index);
-			SkinManager.Instance.AddSkin(index);
-			SkinManager.Instance.NewSkinId = index;
+			int skinId = SkinManager.Instance.GetRandomBall(type);
+			Skin skin = SkinManager.Instance.GetSkinById(skinId);
+			SkinManager.Instance.AddSkin(skinId);
+			SkinManager.Instance.NewSkinId = skinId;
 			
 			// 抽奖次数
 			GameManager.Instance.AddLotteryTime();
@@ -278,7 +278,7 @@ namespace Scripts.UI
 				AssetRef.SetImage(_lotterySpecial.GetComponent<Image>(), @"Prefab/Items/btn_tomas_pressed");
 				MessageHandler.Instance.notify(Messages.COIN_CHANGED, -Configs.Instance.SpecialLotteryCost, 3);
 			}
-			Lottery(type, index);
+			Lottery(type, skinId);
 		}
 
 		/// <summary>

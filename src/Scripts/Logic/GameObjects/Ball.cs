@@ -197,7 +197,7 @@ namespace Scripts.Logic.GameObjects
             }
         }
 
-        void OnCollisionEnter2D(Collision2D mCollider2D)
+        void OnCollisionEnter2D(Collision2D mCollision2D)
         {
             if (GameManager.Instance.CurrentState == GameManager.GameState.MissionWinning)
             {
@@ -205,7 +205,7 @@ namespace Scripts.Logic.GameObjects
             }
             // Touching a border kills the ball. The state check makes death happen only once, and
             // the Up border reports TouchTop while any other reports TouchBottom.
-            if (mCollider2D.transform.tag == "Boarder")
+            if (mCollision2D.transform.tag == "Boarder")
             {
                 // The hit sound plays only when moving upward faster than 0.5, and stops once
                 // RestoreGravity has run 2 s after death.
@@ -221,7 +221,7 @@ namespace Scripts.Logic.GameObjects
                 if (GameManager.Instance.CurrentState != GameManager.GameState.Dead && GameManager.Instance.CurrentState != GameManager.GameState.Restart)
                 {
                     GameManager.Instance.CurrentState = GameManager.GameState.Dead;
-                    if (mCollider2D.gameObject.GetComponent<Border>().BoardType == Border.BoarderType.Up)
+                    if (mCollision2D.gameObject.GetComponent<Border>().BoardType == Border.BoarderType.Up)
                     {
                         MessageHandler.Instance.notify(Messages.GAME_BALL_DEAD, GameManager.DeadMethod.TouchTop);
                     }
@@ -231,7 +231,7 @@ namespace Scripts.Logic.GameObjects
                     }
                 }
             }
-            if (mCollider2D.transform.tag == "Frame")
+            if (mCollision2D.transform.tag == "Frame")
             {
                 if (_canPlayFrameSound == true)
                 {
@@ -268,7 +268,7 @@ namespace Scripts.Logic.GameObjects
                 return ;
             }
             // Compared by enum name, so the strings must match BoarderType member names.
-            string id = objs[0].ToString();
+            string borderType = objs[0].ToString();
 
             if (_parabolaMovement != null)
             {
@@ -276,11 +276,11 @@ namespace Scripts.Logic.GameObjects
                 {
                     Vector3 origin = _parabolaMovement[i].transform.position;
                     _parabolaMovement[i].SetActive(true);
-                    if (id == "Up")
+                    if (borderType == "Up")
                     {
                         _parabolaMovement[i].SetDirection(ParabolaMovement.Direction.Up);
                     }
-                    else if (id == "Down")
+                    else if (borderType == "Down")
                     {
                         _parabolaMovement[i].SetDirection(ParabolaMovement.Direction.Down);
                     }

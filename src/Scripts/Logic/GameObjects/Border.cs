@@ -39,7 +39,7 @@ namespace Scripts.Logic.GameObjects
             }
         }
 
-        void OnCollisionEnter2D(Collision2D mCollider2D)
+        void OnCollisionEnter2D(Collision2D mCollision2D)
         {
             // Ball contact is ignored during the win sequence, like in Ball, so auto-jumps cannot
             // fade trails or trigger collision effects.
@@ -47,21 +47,21 @@ namespace Scripts.Logic.GameObjects
             {
                 return;
             }
-            if (mCollider2D.transform.tag == "Ball")
+            if (mCollision2D.transform.tag == "Ball")
             {
                 // Only active trails are told to fade; all three trail fields must be set by the
                 // time of the first contact.
-                if (mCollider2D.gameObject.GetComponent<Ball>()._trail1.gameObject.activeSelf)
+                if (mCollision2D.gameObject.GetComponent<Ball>()._trail1.gameObject.activeSelf)
                 {
-                    mCollider2D.gameObject.GetComponent<Ball>()._trail1.gameObject.GetComponent<TrailFade>()._isfade = true;
+                    mCollision2D.gameObject.GetComponent<Ball>()._trail1.gameObject.GetComponent<TrailFade>()._isfade = true;
                 }
-                if (mCollider2D.gameObject.GetComponent<Ball>()._trail2.gameObject.activeSelf)
+                if (mCollision2D.gameObject.GetComponent<Ball>()._trail2.gameObject.activeSelf)
                 {
-                    mCollider2D.gameObject.GetComponent<Ball>()._trail2.gameObject.GetComponent<TrailFade>()._isfade = true;
+                    mCollision2D.gameObject.GetComponent<Ball>()._trail2.gameObject.GetComponent<TrailFade>()._isfade = true;
                 }
-                if (mCollider2D.gameObject.GetComponent<Ball>()._trail3.gameObject.activeSelf)
+                if (mCollision2D.gameObject.GetComponent<Ball>()._trail3.gameObject.activeSelf)
                 {
-                    mCollider2D.gameObject.GetComponent<Ball>()._trail3.gameObject.GetComponent<TrailFade>()._isfade = true;
+                    mCollision2D.gameObject.GetComponent<Ball>()._trail3.gameObject.GetComponent<TrailFade>()._isfade = true;
                 }
                 // Sends the border type so CollideWithFloor can pick the parabola direction.
                 MessageHandler.Instance.notify(Messages.COLLIDE_WITH_FLOOR, _boardType);

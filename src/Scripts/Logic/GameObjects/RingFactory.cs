@@ -152,8 +152,8 @@ namespace Scripts.Logic.GameObjects
             // HIGH and LOW bounds.
             int randomNum = UnityEngine.Random.Range(0, difficulty.offsetY+1);
             float result=(float)randomNum/(float)OFFSET_MAX;
-            int num = UnityEngine.Random.Range(0, 2);//随机决定正负
-            if (num == 0) 
+            int sign = UnityEngine.Random.Range(0, 2);//随机决定正负
+            if (sign == 0) 
             {
                 result *= -1f;
             }
