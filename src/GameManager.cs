@@ -297,7 +297,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            Configs.Instance.IsDevServer = Configs.Instance.IsDebugMode ? true : false;
+            Configs.Instance.IsDevServer = Configs.Instance.IsDebugMode;
         }
         _camera = GameObject.Find("camera").GetComponent<Camera>();
         _uiRoot = GameObject.Find("Canvas").GetComponent<Canvas>();
@@ -358,7 +358,7 @@ public class GameManager : MonoBehaviour
         _coinCount = PlayerPrefs.GetInt("Coin", 0);
         _area = PlayerPrefs.GetString("Area", string.Empty);
 
-        Instance.IsMute = IsMute == 1 ? true : false;
+        Instance.IsMute = IsMute == 1;
         SkinManager.Instance.GetRandomType(LotteryType.Normal);
 
         // 刷新前先获取NickName和BestScore
@@ -662,8 +662,8 @@ public class GameManager : MonoBehaviour
 
         // Area changes alter the province and city lists, so the lists with ids 1 and 2 are
         // requested again before listeners are told the area changed.
-        Network.Instance.SendTopListRequest(1, (Network.ProcessData)Instance.RankInfoCallBack);
-        Network.Instance.SendTopListRequest(2, (Network.ProcessData)Instance.RankInfoCallBack);
+        Network.Instance.SendTopListRequest(1, Instance.RankInfoCallBack);
+        Network.Instance.SendTopListRequest(2, Instance.RankInfoCallBack);
         
         MessageHandler.Instance.notify(Messages.AREA_CHANGED);
     }
@@ -685,7 +685,7 @@ public class GameManager : MonoBehaviour
 
     public void ShowCommentReward()
     {
-        Network.Instance.GetCommentReward((Network.ProcessData)GetCommentRewardCallback);
+        Network.Instance.GetCommentReward(GetCommentRewardCallback);
     }
 
     IEnumerator CommentReward()
@@ -706,7 +706,7 @@ public class GameManager : MonoBehaviour
         // Only a six-digit area code is sent. The click is tracked even when the code is rejected.
         if (cityCode != null && cityCode.Length == 6)
         {
-            Network.Instance.UpdateUserArea(cityCode, (Network.ProcessData)Instance.UpdateUserArea);
+            Network.Instance.UpdateUserArea(cityCode, Instance.UpdateUserArea);
         }
     }
 
@@ -1095,7 +1095,7 @@ public class GameManager : MonoBehaviour
         Hashtable ad_switch = (Hashtable)ad_config["ad_switch"];
         string heyzap = ad_switch["heyzap"].ToString();
 
-        AdManager.Instance.IsAdOpen = heyzap == "1" ? true : false;
+        AdManager.Instance.IsAdOpen = heyzap == "1";
 
         //商品
         Hashtable order_config = (Hashtable)data["order_config"];
@@ -1145,11 +1145,11 @@ public class GameManager : MonoBehaviour
         MissionManager.Instance.LevelRelieveCoin = int.Parse(commonCongfig["level_relive_coin"].ToString());
         string user_agreement_switch = commonCongfig["user_agreement_switch"].ToString();
         Configs.Instance.CommentLimit = int.Parse(commonCongfig["comment_score"].ToString());
-        GameManager.Instance.UserAgreementSwitch = user_agreement_switch == "1" ? true : false;
+        GameManager.Instance.UserAgreementSwitch = user_agreement_switch == "1";
 
         //评论引导
         string commentGuideConfig = commonCongfig["comment_guide"].ToString();
-        Configs.Instance.CommentSwitch = commentGuideConfig == "1" ? true : false;
+        Configs.Instance.CommentSwitch = commentGuideConfig == "1";
 
         Hashtable activityConfig = (Hashtable)data["activity_switch"];
         System.Collections.ArrayList currentIds = (System.Collections.ArrayList)activityConfig["current"];
@@ -1193,7 +1193,7 @@ public class GameManager : MonoBehaviour
         Configs.Instance.IsInReview = false;
 
         string store_switch = data["store_switch"].ToString();
-        Instance.StoreSwitch = store_switch == "1" ? true : false;
+        Instance.StoreSwitch = store_switch == "1";
 
         if (Configs.Instance.IsInReview)
         {
@@ -1218,8 +1218,8 @@ public class GameManager : MonoBehaviour
     {
         // Config and ad config are requested before the login data is parsed, so they are fetched
         // even if parsing below throws on a missing key.
-        Network.Instance.RequestConfig((Network.ProcessData)DealWithConfigs);
-        Network.Instance.RequestAdConfig((Network.ProcessData)DealWithAdConfigs);
+        Network.Instance.RequestConfig(DealWithConfigs);
+        Network.Instance.RequestAdConfig(DealWithAdConfigs);
         Hashtable data = (Hashtable)response["data"];
 
         Hashtable userInfo = (Hashtable)data["user_info"];
@@ -1300,7 +1300,7 @@ public class GameManager : MonoBehaviour
 
         if (data.ContainsKey("ad_state"))
         {
-            AdManager.Instance.HasRemovedAd = data["ad_state"].ToString() == "0" ? false : true;
+            AdManager.Instance.HasRemovedAd = data["ad_state"].ToString() != "0";
         }
 
         // A stored RemoveAd of 1 turns ad removal on even when the server says ad_state 0. The

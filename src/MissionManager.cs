@@ -387,7 +387,7 @@ public class MissionManager {
 	}
 
 	public void UpLoadMissionResult() {
-		Network.Instance.GetChallengeReward(Instance.CurrentMissionId, new Network.ProcessData(Instance.MissionCompleteCallBack));
+		Network.Instance.GetChallengeReward(Instance.CurrentMissionId, Instance.MissionCompleteCallBack);
 	}
 
 	/// <summary>

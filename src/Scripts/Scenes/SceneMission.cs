@@ -182,7 +182,6 @@ namespace Scripts.Scenes {
         public bool HasFailToSwishRequire() {
             Debug.LogWarning("HasFailToSwishRequire");
             MissionConfig missionConfig = MissionManager.Instance.GetMissionConfigById(MissionManager.Instance.CurrentMissionId);
-            int swishRequire = missionConfig.swishRequire;
 			if (_currentSwishNum + _totalRingCount - MissionManager.Instance.CurrentRingId + 1 < missionConfig.swishRequire) {
 				return true;
 			}

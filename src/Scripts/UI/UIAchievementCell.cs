@@ -26,8 +26,6 @@ namespace Scripts.UI {
         private int _achievementId = -1;
         private int _achievementLevel = -1;
 
-        static Network.ProcessData br;
-
         // Use this for initialization
         void Start() {
             EventTriggerListener.Get(_getReward.gameObject).onClick += GetRewardBtnClicked;

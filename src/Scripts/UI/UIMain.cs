@@ -298,8 +298,7 @@ namespace Scripts.UI
             // config says.
             _btnSale.gameObject.SetActive(false);
             // 设置音效按钮图标
-            bool isMute = GameManager.Instance.IsMute;
-            if (isMute)
+            if (GameManager.Instance.IsMute)
             {
                 AssetRef.SetImage(_imgMute.GetComponent<Image>(), "Prefab/Items/icon_Mute");
             }

@@ -29,9 +29,8 @@ namespace Scripts.UI
                 // Each wing runs its own endless flap: 0.1s up to 120 degrees, then 0.2s back down
                 // to 0.
                 Sequence resetSequence = DOTween.Sequence();
-                Vector3 temp = new Vector3(0, 0, 0);
                 // The rotation is reset first so every wing starts its loop from the same pose.
-                _wings[i].transform.localRotation = Quaternion.Euler(temp);
+                _wings[i].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 resetSequence.Append(_wings[i].transform.DOLocalRotate(new Vector3(0, 0, 120), 0.1f, RotateMode.Fast));
                 resetSequence.Append(_wings[i].transform.DOLocalRotate(new Vector3(0, 0, 0), 0.2f, RotateMode.Fast));
                 resetSequence.Play();

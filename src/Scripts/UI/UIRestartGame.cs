@@ -113,8 +113,7 @@ namespace Scripts.UI
             {
                 if (!GameManager.Instance.NeedShowCommentDialog())
                 {
-                    bool r = AdManager.Instance.ShowInterstitialAd();
-                    if (r)
+                    if (AdManager.Instance.ShowInterstitialAd())
                     {
                         GameManager.Instance.DelayShowRestartGame();
                     }

@@ -268,7 +268,7 @@ namespace Scripts.UI
             // This path must match the file written by UIShareTemplate, or the share points at a
             // stale or missing image.
             content.SetImagePath(Application.persistentDataPath + "/onMobileSavedScreen.png");
-            content.SetShareType((int)cn.sharesdk.unity3d.ContentType.Image);
+            content.SetShareType(cn.sharesdk.unity3d.ContentType.Image);
             // The handler is reassigned on every share because the gift shares replace it with
             // ShareForGiftHandler on the same shared SDK instance.
             ssdk.shareHandler = ShareHandler;
@@ -285,7 +285,7 @@ namespace Scripts.UI
             if (platform == PlatformType.WeChat)
             {
                 content.SetText(Configs.Instance.GetRandomTitle() + " " + GameManager.Instance.ShareUrl);
-                content.SetShareType((int)cn.sharesdk.unity3d.ContentType.Text);
+                content.SetShareType(cn.sharesdk.unity3d.ContentType.Text);
             }
             else
             {
@@ -300,7 +300,7 @@ namespace Scripts.UI
                     content.SetSiteUrl(GameManager.Instance.ShareUrl);
                 }
                 content.SetImageUrl("http://img.example/snake_file_1505530731.png");
-                content.SetShareType((int)cn.sharesdk.unity3d.ContentType.Webpage);
+                content.SetShareType(cn.sharesdk.unity3d.ContentType.Webpage);
             }
             ssdk.shareHandler = ShareForGiftHandler;
             ssdk.ShareContent(platform, content);
@@ -323,7 +323,7 @@ namespace Scripts.UI
                 content.SetObjectID("objectid");
             }
             content.SetImageUrl("http://img.example/snake_file_1505530731.png");
-            content.SetShareType((int)cn.sharesdk.unity3d.ContentType.Webpage);
+            content.SetShareType(cn.sharesdk.unity3d.ContentType.Webpage);
             ssdk.shareHandler = ShareForGiftHandler;
             ssdk.ShareContent(platform, content);
         }

@@ -43,7 +43,7 @@ namespace Scripts.UI
 				// Marks the equipped skin and picks an owned or disabled border for each node.
 				node._ballNode.gameObject.SetActive(true);
 				AssetRef.SetImage(node._ball.GetComponent<Image>(), skins[i].icon_normal);
-				((Image)node._ball).SetNativeSize();
+				node._ball.SetNativeSize();
 				if(skins[i].id == SkinManager.Instance.SelectedSkinId)
 				{
 					node._checked.SetActive(true);

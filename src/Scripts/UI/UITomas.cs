@@ -257,7 +257,6 @@ namespace Scripts.UI
 		private void LotteryResult(LotteryType type)
 		{
 			int skinId = SkinManager.Instance.GetRandomBall(type);
-			Skin skin = SkinManager.Instance.GetSkinById(skinId);
 			SkinManager.Instance.AddSkin(skinId);
 			SkinManager.Instance.NewSkinId = skinId;
 			

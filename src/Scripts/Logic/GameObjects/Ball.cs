@@ -116,8 +116,7 @@ namespace Scripts.Logic.GameObjects
                 // DOTween extension method rather than an instance call.
                 _wingSequence[i].Kill();
                 _wingSequence[i] = DOTween.Sequence();
-                Vector3 v3 = new Vector3(0, 0, 0);
-                _wings[i].transform.localRotation = Quaternion.Euler(v3);
+                _wings[i].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 _wingSequence[i].Append(_wings[i].transform.DOLocalRotate(new Vector3(0, 0, 120), 0.1f));
                 _wingSequence[i].Append(_wings[i].transform.DOLocalRotate(new Vector3(0, 0, 0), 0.2f));
                 _wingSequence[i].Play();

@@ -146,7 +146,6 @@ namespace Scripts.Logic.GameObjects
         /// </summary>
         public float GetOffsetByDifficulty(Difficulty difficulty, RingType type)
         {
-            float offset = difficulty.offsetY;
             // Int Range excludes its max, so this draws 0..offsetY; divided by OFFSET_MAX, an
             // offsetY of 10 gives a fraction of 0..1, and values above 10 push the height past the
             // HIGH and LOW bounds.
