@@ -85,11 +85,11 @@ public class DataManager
     {
         // Totals resume from stored achievement progress, while per-game counters reset to zero on
         // every call.
-        _maxSwishContinuely= AchievementManager.Instance.GetCurrentProgressById(5);
-        _rebornTime = AchievementManager.Instance.GetCurrentProgressById(6);
-        _gameStart= AchievementManager.Instance.GetCurrentProgressById(7);
-        _totalSwishTime= AchievementManager.Instance.GetCurrentProgressById(4);
-        GameManager.Instance.TotalScore = AchievementManager.Instance.GetCurrentProgressById(2);
+        _maxSwishContinuely= AchievementManager.Instance.GetCurrentProgressById((int)Achievement.AchivementType.SingleGameSwishContinuity);
+        _rebornTime = AchievementManager.Instance.GetCurrentProgressById((int)Achievement.AchivementType.TotalRebornTime);
+        _gameStart= AchievementManager.Instance.GetCurrentProgressById((int)Achievement.AchivementType.TotalGameTime);
+        _totalSwishTime= AchievementManager.Instance.GetCurrentProgressById((int)Achievement.AchivementType.TotalSwish);
+        GameManager.Instance.TotalScore = AchievementManager.Instance.GetCurrentProgressById((int)Achievement.AchivementType.TotalScore);
         _singleGameSwish=0;
         _currentSwishContinuely=0;
         _noSwishScore=0;

@@ -218,7 +218,7 @@ namespace Scripts.Scenes {
 
             // Score grows with the streak and is capped at 4: the first swish scores 2, the second
             // 3, and later ones 4.
-            int score = (_switchInRow + 1 > 4) ? 4 : _switchInRow + 1;
+            int score = (_switchInRow + 1 > Configs.MAX_SWITSH_POINT) ? Configs.MAX_SWITSH_POINT : _switchInRow + 1;
             GameManager.Instance.TotalScore += score;
             MessageHandler.Instance.notify(Messages.SHOOT_INROW, score, deltaX);
             _switch = false;

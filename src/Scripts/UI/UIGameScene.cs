@@ -263,7 +263,7 @@ namespace Scripts.UI
             }
 
             // Only one revive per run, counted by RebornTime.
-            if (GameManager.Instance.RebornTime < 1 && Network.Instance.HasNetworkConnected())
+            if (GameManager.Instance.RebornTime < Configs.MAX_REBORN_TIME && Network.Instance.HasNetworkConnected())
             {
                 bool isAdAvailable = AdManager.Instance.IsRewardVideoAdAvailable(AdManager.ModuleType.Normal);
                 // The ad-only revive is shown when coin revive is not allowed; when coins can be

@@ -135,7 +135,7 @@ namespace Scripts.UI
             _waveHeight = 0.25f;
             _rebornNode.SetActive(false);
             _mask.gameObject.SetActive(false);
-            Network.Instance.ReportRecommendPerform(1, 3, null);
+            Network.Instance.ReportRecommendPerform((int)AdManager.ModuleType.Normal, (int)Configs.GameAdPlayState.Play, null);
             for (int i = 0; i < _helo.Length; i++)
             {
                 _helo[i].gameObject.SetActive(false);
@@ -284,7 +284,7 @@ namespace Scripts.UI
         private void ShowAdReborn()
         {
             TrackingManager.Instance.RecordEvent("ad_show_reward_video_btn", "clicked", "1");
-            Network.Instance.ReportRecommendPerform(1, 2, null);
+            Network.Instance.ReportRecommendPerform((int)AdManager.ModuleType.Normal, (int)Configs.GameAdPlayState.Ready, null);
             _beginCountDown = true;
             _rebornNode.SetActive(true);
             _mask.gameObject.SetActive(true);

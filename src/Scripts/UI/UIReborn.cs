@@ -55,7 +55,7 @@ namespace Scripts.UI
             }
             else
             {
-                Network.Instance.ReportRecommendPerform(1, 2);
+                Network.Instance.ReportRecommendPerform((int)AdManager.ModuleType.Normal, (int)Configs.GameAdPlayState.Ready);
                 _btnAdReborn.gameObject.SetActive(true);
                 _btnCoinReborn.gameObject.SetActive(true);
                 _btnCoinRebornSingle.gameObject.SetActive(false);
@@ -104,7 +104,7 @@ namespace Scripts.UI
         public void AdRebornBtnClicked(GameObject obj)
         {
             TrackingManager.Instance.RecordEvent("game.reborn.ad", "clicked", "1");
-            Network.Instance.ReportRecommendPerform(1, 3);
+            Network.Instance.ReportRecommendPerform((int)AdManager.ModuleType.Normal, (int)Configs.GameAdPlayState.Play);
             AdManager.Instance.IsPlayingAd = true;
             DestroyImmediate(gameObject);
             AdManager.Instance.ShowRewardVideoAd("Common");

@@ -63,7 +63,7 @@ namespace Scripts.UI
                 !GameManager.Instance.HasPopedUpAdBtn
                 && AdManager.Instance.IsRewardVideoAdAvailable(AdManager.ModuleType.Result))
             {
-                Network.Instance.ReportRecommendPerform(3, 2);
+                Network.Instance.ReportRecommendPerform(3, (int)Configs.GameAdPlayState.Ready);
                 _getFreeCoin.gameObject.transform.DOMoveX(WeightPoint.position.x, 0.3f);
                 GameManager.Instance.HasPopedUpAdBtn = true;
                 PlayerPrefs.SetInt("currentIndex", currentIndex += 1);
@@ -173,7 +173,7 @@ namespace Scripts.UI
         public void BtnGetFreeCoinClicked(GameObject obj)
         {
             AdManager.Instance.CurrentModuleType = AdManager.ModuleType.Result;
-            Network.Instance.ReportRecommendPerform(3, 3);
+            Network.Instance.ReportRecommendPerform(3, (int)Configs.GameAdPlayState.Play);
             AdManager.Instance.ShowRewardVideoAd("Result");
             _getFreeCoin.gameObject.SetActive(false);
         }

@@ -269,13 +269,13 @@ namespace Scripts.UI
 			if(type == LotteryType.Normal)
 			{
 				AssetRef.SetImage(_lotteryNormal.GetComponent<Image>(), @"Prefab/Items/btn_tomas_pressed");
-				// The second argument 3 is passed through unchanged to COIN_CHANGED listeners.
-				MessageHandler.Instance.notify(Messages.COIN_CHANGED, -Configs.Instance.NormalLotteryCost, 3);
+				// The second argument, Lottery, is passed through unchanged to COIN_CHANGED listeners.
+				MessageHandler.Instance.notify(Messages.COIN_CHANGED, -Configs.Instance.NormalLotteryCost, (int)GameManager.CoinChangeType.Lottery);
 			}
 			else if(type == LotteryType.Special)
 			{
 				AssetRef.SetImage(_lotterySpecial.GetComponent<Image>(), @"Prefab/Items/btn_tomas_pressed");
-				MessageHandler.Instance.notify(Messages.COIN_CHANGED, -Configs.Instance.SpecialLotteryCost, 3);
+				MessageHandler.Instance.notify(Messages.COIN_CHANGED, -Configs.Instance.SpecialLotteryCost, (int)GameManager.CoinChangeType.Lottery);
 			}
 			Lottery(type, skinId);
 		}
